@@ -111,7 +111,7 @@ public class LevelGenerator : MonoBehaviour
 
     public void SetPauseMod(bool mode)
     {
-
+        b_pause.gameObject.SetActive(!mode);
     }
     
     public void GenerateLevel(bool regen=false, bool add=true)
