@@ -123,11 +123,10 @@ public class LevelGenerator : MonoBehaviour
 
         Jesus = false;
 
-        now_level = PlayerPrefs.GetInt("NowLevel");
+        now_level = PlayerPrefs.GetInt("NowLevel", 1);
         t_level.gameObject.SetActive(true);
         t_level.text = "Best: " + PlayerPrefs.GetInt("Best");
         if (PlayerPrefs.GetInt("Best") <= 0) { t_level.gameObject.SetActive(false); }
-        t_level.gameObject.SetActive(true);
 
         t_now_level.text = now_level.ToString();
         t_next_level.text = (now_level+1).ToString();

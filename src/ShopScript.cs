@@ -120,8 +120,8 @@ public class ShopScript : MonoBehaviour {
 		// noAds is set. With cost 3 and 1 view, the button shows "1/3".
 		int ads = PlayerPrefs.GetInt("ADS" + mesh_renderer[current_selected_skin].name);
 		if (ads < costs[current_selected_skin] && !IAPNoAds.noAds) {
-			t_block.gameObject.SetActive (true);
-			t_block.GetComponentInChildren<Text>().text = ads.ToString() + "/" + costs[current_selected_skin].ToString();
+			t_block.gameObject.SetActive (AdsController.Instance () != null);
+			t_block.GetComponentInChildren<Text>(true).text = ads.ToString() + "/" + costs[current_selected_skin].ToString();
 			b_active.gameObject.SetActive (false);
 			b_disactive.gameObject.SetActive (false);
 		} else {

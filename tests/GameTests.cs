@@ -182,7 +182,7 @@ public class GameTests
         Program.Pass(Program.NextBlock());
         Assert.Equal("6", gen.t_scores.text);
         Assert.True(first == null);
-        Assert.Equal(2f / 14f, gen.progress_bar.fillAmount, 4);
+        Assert.Equal(2f / 15f, gen.progress_bar.fillAmount, 4);
 
         Collider bad = Program.BadPiece();
         Program.Pass(bad.transform.parent.parent.GetComponent<PlatformScript>());
@@ -302,9 +302,9 @@ public class GameTests
         LevelGenerator gen = Game();
         gen.NextLevel();
         Program.Frames(1);
-        Assert.Equal(1, PlayerPrefs.GetInt("NowLevel"));
-        Assert.Equal("1", gen.t_now_level.text);
-        Assert.Equal(15, Program.Blocks().Length);
+        Assert.Equal(2, PlayerPrefs.GetInt("NowLevel"));
+        Assert.Equal("2", gen.t_now_level.text);
+        Assert.Equal(16, Program.Blocks().Length);
     }
 
     [Fact]
