@@ -15,9 +15,9 @@ public static class Program
         Scenes.Register();
         SceneManager.LoadScene(0);
         Frames(1);
-        Object.FindObjectsOfType<Dropdown>()[0].value = (int) LangCode.RU;
+        Find<Dropdown>().value = (int) LangCode.RU;
         Console.WriteLine("menu: " + string.Join(", ", Object.FindObjectsOfType<Text>().Select(t => t.text)));
-        Object.FindObjectsOfType<Menu>()[0].LoadScene();
+        Find<Menu>().LoadScene();
         LevelGenerator gen = StartPlay();
         Print(gen, "jumped off");
         Pass(NextBlock());
@@ -41,6 +41,12 @@ public static class Program
         Print(gen, "next level");
     }
 
+    // The scene's first active object of the type.
+    public static T Find<T>() where T : Object
+    {
+        return Object.FindObjectsOfType<T>()[0];
+    }
+
     public static void Frames(int count)
     {
         for (int i = 0; i < count; i++)
@@ -50,7 +56,7 @@ public static class Program
     // Waits out the intro, taps the lower half of the screen and waits for the jump off the top.
     public static LevelGenerator StartPlay()
     {
-        LevelGenerator gen = Object.FindObjectsOfType<LevelGenerator>()[0];
+        LevelGenerator gen = Find<LevelGenerator>();
         Frames(1);
         for (int i = 0; i < 1000 && !gen.tutorial_bar.gameObject.activeSelf; i++)
             Frames(1);
@@ -93,14 +99,14 @@ public static class Program
     // The character falls through the block's trigger.
     public static void Pass(PlatformScript block)
     {
-        CharacterScript character = Object.FindObjectsOfType<CharacterScript>()[0];
+        CharacterScript character = Find<CharacterScript>();
         character.transform.position = block.transform.position - Vector3.up * 0.5f;
         block.gameObject.SendMessage("OnTriggerStay", character.GetComponent<Collider>());
     }
 
     public static void Hit(Collider piece)
     {
-        Object.FindObjectsOfType<CharacterScript>()[0].gameObject.SendMessage("OnCollisionEnter", new Collision(piece));
+        Find<CharacterScript>().gameObject.SendMessage("OnCollisionEnter", new Collision(piece));
     }
 
     static void Print(LevelGenerator gen, string step)

@@ -174,7 +174,7 @@ namespace UnityEngine
         // Host: one frame of Unity's loop. Objects made during the frame join in the next.
         public static void Frame()
         {
-            MonoBehaviour[] scripts = GameObject.all.ToArray().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToArray();
+            MonoBehaviour[] scripts = GameObject.all.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToArray();
             foreach (MonoBehaviour script in scripts)
                 if (!script.awoken && script.gameObject.activeInHierarchy)
                 {

@@ -22,19 +22,14 @@ public class GameTests
         Scenes.Register();
     }
 
-    static T Find<T>() where T : Object
-    {
-        return Object.FindObjectsOfType<T>()[0];
-    }
-
     // As the player comes: the menu starts the ad service, then Play loads the game.
     static LevelGenerator Game()
     {
         SceneManager.LoadScene(0);
         Program.Frames(1);
-        Find<Menu>().LoadScene();
+        Program.Find<Menu>().LoadScene();
         Program.Frames(1);
-        return Find<LevelGenerator>();
+        return Program.Find<LevelGenerator>();
     }
 
     static LevelGenerator Playing()
@@ -48,7 +43,7 @@ public class GameTests
     public void MenuHidesLoadingAndPlayLoadsTheGame()
     {
         SceneManager.LoadScene(0);
-        Menu menu = Find<Menu>();
+        Menu menu = Program.Find<Menu>();
         Program.Frames(1);
         Assert.False(menu.loading.gameObject.activeSelf);
         menu.LoadScene();
@@ -60,7 +55,7 @@ public class GameTests
     public void RemoveAdsOfferAndSpriteFollowNoAds()
     {
         SceneManager.LoadScene(0);
-        NoAdsSpriteSwap swap = Find<NoAdsSpriteSwap>();
+        NoAdsSpriteSwap swap = Program.Find<NoAdsSpriteSwap>();
         IAPNoAds.noAds = true;
         Program.Frames(1);
         Assert.False(swap.gameObject.activeSelf);
@@ -78,17 +73,17 @@ public class GameTests
         Program.Frames(1);
         Text play = Object.FindObjectsOfType<Text>().First(t => t.name == "Play");
         Assert.Equal("Play", play.text);
-        Assert.Equal(new[] { "Shop", "Language" }, Find<Localizator>().lables.Select(l => l.text));
-        Assert.Equal(new[] { "EN", "RU" }, Find<Dropdown>().options.Select(o => o.text));
-        Find<Dropdown>().value = (int) LangCode.RU;
+        Assert.Equal(new[] { "Shop", "Language" }, Program.Find<Localizator>().lables.Select(l => l.text));
+        Assert.Equal(new[] { "EN", "RU" }, Program.Find<Dropdown>().options.Select(o => o.text));
+        Program.Find<Dropdown>().value = (int) LangCode.RU;
         Assert.Equal("Играть", play.text);
         Assert.Equal("no_such_key", Localizer.instance.GetText("no_such_key"));
 
         SceneManager.LoadScene(0);
         Program.Frames(1);
         Assert.Equal(LangCode.RU, Localizer.instance.Language);
-        Assert.Equal("Магазин", Find<Localizator>().lables[0].text);
-        Assert.Equal(1, Find<Dropdown>().value);
+        Assert.Equal("Магазин", Program.Find<Localizator>().lables[0].text);
+        Assert.Equal(1, Program.Find<Dropdown>().value);
     }
 
     [Fact]
@@ -106,7 +101,7 @@ public class GameTests
         PlayerPrefs.SetInt("NowLevel", 3);
         PlayerPrefs.SetInt("Best", 40);
         SceneManager.LoadScene(1);
-        LevelGenerator gen = Find<LevelGenerator>();
+        LevelGenerator gen = Program.Find<LevelGenerator>();
         gen.part_prefabs.Reverse();
         Program.Frames(1);
 
@@ -333,7 +328,7 @@ public class GameTests
     public void TheShopPreviewsSkinsAndUnlocksThemByWatchedAds()
     {
         LevelGenerator gen = Game();
-        ShopScript shop = Find<ShopScript>();
+        ShopScript shop = Program.Find<ShopScript>();
         SkinnedMeshRenderer[] skins = gen.char_script.GetComponentsInChildren<SkinnedMeshRenderer>();
         shop.Activate();
         Assert.True(shop.shop_panel.gameObject.activeSelf);
@@ -369,7 +364,7 @@ public class GameTests
     public void AdsRewardOnlyAWatchedAdAndNeedTheScenesController()
     {
         Game();
-        ShopScript shop = Find<ShopScript>();
+        ShopScript shop = Program.Find<ShopScript>();
         AdsController ads = AdsController.Instance();
         bool watched = false;
         ads.ShowAd(AdsProvider.AdType.skipablevideo, b => watched = b);
