@@ -215,8 +215,8 @@ public class LevelGenerator : MonoBehaviour
         Debug.Log("Map count "+ t_blocks.Count);
         main_base = m_base;
 
-        Transform hz = Instantiate(charackter, new Vector3(0f, m_base.GetComponent<Renderer>().bounds.size.y, 0f), new Quaternion());
-        char_obj = hz.GetComponentInChildren<Renderer>();
+        Transform new_char = Instantiate(charackter, new Vector3(0f, m_base.GetComponent<Renderer>().bounds.size.y, 0f), new Quaternion());
+        char_obj = new_char.GetComponentInChildren<Renderer>();
         Camera.main.transform.position = char_obj.transform.position + Vector3.up * char_obj.bounds.size.y / 2f + new Vector3(0f, cam_distance / 2f, -cam_distance)*2f;
         now_cam_distance = cam_distance*20f;
         char_anim = char_obj.transform.parent.GetComponent<Animator>();
@@ -346,11 +346,11 @@ public class LevelGenerator : MonoBehaviour
 
    public void PassPlatform(Transform obj)
     {
-        int add_speria = 2 * ++success_pass;
-        scores +=add_speria;
+        int add_score = 2 * ++success_pass;
+        scores +=add_score;
         t_scores.text = scores.ToString();
         add_score_pool[score_pool_index].gameObject.SetActive(true);
-        add_score_pool[score_pool_index].text ="+"+ add_speria.ToString();
+        add_score_pool[score_pool_index].text ="+"+ add_score.ToString();
         add_score_pool[score_pool_index].transform.localPosition = add_scores_prefab.transform.localPosition;
         
         if (score_pool_index + 1 < add_score_pool.Count)
@@ -378,8 +378,8 @@ public class LevelGenerator : MonoBehaviour
         
         float h, s, v;
         Color.RGBToHSV(origin, out h, out s, out v);
-        bool bb = Random.Range(0, 2) == 1;
-        platform_mat.color = (bb)?(Color.white*0.2f):Color.HSVToRGB(h, s - 0.3f, v-0.3f );
+        bool gray_platforms = Random.Range(0, 2) == 1;
+        platform_mat.color = (gray_platforms)?(Color.white*0.2f):Color.HSVToRGB(h, s - 0.3f, v-0.3f );
         bad_mat.color = Color.HSVToRGB(h + 0.15f, s - 0.3f, v + 0.2f );
         base_mat.color = Color.HSVToRGB(h, 0.3f, v);
         back.color = Color.HSVToRGB(h - 0.15f, 0.2f, v + 0.2f);
