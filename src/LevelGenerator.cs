@@ -197,7 +197,7 @@ public class LevelGenerator : MonoBehaviour
         float size = p_base.GetComponent<Renderer>().bounds.size.y;
         Transform new_block = null;
         Transform m_base = Instantiate(p_base, new Vector3(0f, 0f, 0f), Quaternion.Euler(-90, 0, 0));
-        m_base.transform.localScale= new Vector3(p_base.localScale.x,p_base.localScale.y, p_base.localScale.z*(map_length-1));
+        m_base.localScale= new Vector3(p_base.localScale.x,p_base.localScale.y, p_base.localScale.z*(map_length-1));
         Debug.Log("From" + (now_level - 1).ToString() + " To" + (now_level - 1 + hard_range).ToString());
 
         for (int i = 0; i < map_length-1; i++)
@@ -552,7 +552,7 @@ public class LevelGenerator : MonoBehaviour
                     SetPauseMod(false);
                     b_shop.gameObject.SetActive(false);              
                     char_anim.GetComponent<Rigidbody>().isKinematic = false;
-                    if (Vector3.Distance(new Vector3(char_obj.transform.position.x, char_obj.transform.position.y, char_obj.transform.position.z), new Vector3(main_base.position.x, char_obj.transform.position.y, main_base.position.z)) < char_obj.bounds.size.x)
+                    if (Vector3.Distance(char_obj.transform.position, new Vector3(main_base.position.x, char_obj.transform.position.y, main_base.position.z)) < char_obj.bounds.size.x)
                     {
                         char_obj.transform.parent.Translate(char_obj.transform.parent.forward*Time.deltaTime);
                     }

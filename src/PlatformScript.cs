@@ -38,7 +38,6 @@ public class PlatformScript : MonoBehaviour {
 
                     rigids[i].gameObject.layer = 12;
                     rigids[i].isKinematic = false;
-                    Vector3 pos = colliders[i].bounds.center;
                     rigids[i].AddForce(Vector3.up * 10, ForceMode.Impulse);
                 }
             }
